@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// Runs the program as its start does (Host.Run on the example's scenes) on commands, each game in
+/// a fresh load context so that the engine's and the scripts' statics begin anew.
+/// </summary>
+public static class Game
+{
+	class Context : AssemblyLoadContext
+	{
+		public Context() : base(true) { }
+		protected override Assembly Load(AssemblyName name) {
+			string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+			return name.Name is "UnityEngine" or "Assembly-CSharp" or "Example" ? LoadFromAssemblyPath(path) : null;
+		}
+	}
+
+	public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"); }
+
+	public static string Run(string commands, string prefs = null) {
+		Context context = new Context();
+		StringWriter output = new StringWriter();
+		Assembly host = context.LoadFromAssemblyName(new AssemblyName("Example"));
+		host.GetType("Host").GetMethod("Run").Invoke(null, new object[] { new StringReader(commands), output, prefs ?? NewPrefs() });
+		context.Unload();
+		return output.ToString();
+	}
+
+	/// <summary>The value a `show PATH` printed for a field or property, the n-th such line (-1: the last).</summary>
+	public static string Field(string output, string name, int n = -1) {
+		string[] values = Regex.Matches(output, "^    " + Regex.Escape(name) + " = (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value.TrimEnd('\r')).ToArray();
+		if (values.Length == 0) { throw new Exception("no " + name + " in:\n" + output); }
+		return values[n < 0 ? values.Length + n : n];
+	}
+	public static float Number(string output, string name, int n = -1) {
+		return float.Parse(Field(output, name, n), System.Globalization.CultureInfo.InvariantCulture);
+	}
+	/// <summary>The lines of `show` that begin with word (e.g. "fade", "screen").</summary>
+	public static string[] Lines(string output, string word) {
+		return output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(word + " ")).ToArray();
+	}
+}
