@@ -59,10 +59,9 @@ public static class Host
 			string a = string.Join(" ", w, 3, w.Length - 3);
 			arg = int.TryParse(a, out int i) ? i : float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? (object)f : a;
 		}
-		foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) {
-			if (Engine.Send(m, w[2], arg)) { return; }
-		}
-		output.WriteLine("? no " + w[2] + " on " + w[1]);
+		bool received = false;
+		foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) { received |= Engine.Send(m, w[2], arg); }
+		if (!received) { output.WriteLine("? no " + w[2] + " on " + w[1]); }
 	}
 
 	static GameObject Find(string path) {
@@ -109,10 +108,17 @@ public static class Host
 
 	static string Format(float f) { return f.ToString("0.####", CultureInfo.InvariantCulture); }
 
+	static string Fields(object v) {
+		FieldInfo[] fields = v.GetType().GetFields();
+		return fields.Length == 0 ? "" : "{" + string.Join(", ", fields.Select(f => f.Name + ": " + Value(f.GetValue(v)))) + "}";
+	}
+
 	static string Value(object v) {
 		switch (v) {
 			case null: return "null";
-			case UnityEngine.Object o: return o == null ? "null" : o.name;
+			case Component c: return c == null ? "null" : c.name;
+			case GameObject go: return go == null ? "null" : go.name;
+			case UnityEngine.Object asset: return asset.name + Fields(asset);
 			case float f: return Format(f);
 			case double d: return d.ToString("0.####", CultureInfo.InvariantCulture);
 			case string s: return "\"" + s + "\"";
@@ -121,9 +127,7 @@ public static class Host
 			case IEnumerable list: return "[" + string.Join(", ", list.Cast<object>().Select(Value)) + "]";
 		}
 		Type t = v.GetType();
-		if (t.IsClass && t.Assembly != typeof(object).Assembly) {
-			return "{" + string.Join(", ", t.GetFields().Select(f => f.Name + ": " + Value(f.GetValue(v)))) + "}";
-		}
+		if (t.IsClass && t.Assembly != typeof(object).Assembly) { return Fields(v); }
 		return Convert.ToString(v, CultureInfo.InvariantCulture);
 	}
 }

@@ -20,6 +20,9 @@ public static class Game
 		}
 	}
 
+	/// <summary>From the title to demoMain, with input back on.</summary>
+	public const string InDemo = "frames 60\npress Start\nframes 150\n";
+
 	public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"); }
 
 	public static string Run(string commands, string prefs = null) {
@@ -40,6 +43,13 @@ public static class Game
 	public static float Number(string output, string name, int n = -1) {
 		return float.Parse(Field(output, name, n), System.Globalization.CultureInfo.InvariantCulture);
 	}
+	/// <summary>The world position a `show PATH` printed for an object, the n-th time (-1: the last).</summary>
+	public static float[] Position(string output, string name, int n = -1) {
+		string[] found = Regex.Matches(output, "^" + Regex.Escape(name) + " (?:in)?active .* position \\(([^)]*)\\)", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+		if (found.Length == 0) { throw new Exception("no " + name + " in:\n" + output); }
+		return found[n < 0 ? found.Length + n : n].Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+	}
+
 	/// <summary>The lines of `show` that begin with word (e.g. "fade", "screen").</summary>
 	public static string[] Lines(string output, string word) {
 		return output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(word + " ")).ToArray();

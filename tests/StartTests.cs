@@ -26,7 +26,7 @@ public class StartTests
 	public void TitleMenuWaitsForFadeThenShowsControlsAndStarts() {
 		string o = Game.Run("frames 20\npress Start\nframes 2\n" + FadedIn
 			+ "press Jump\nframes 30\nshow Canvas/Controls\npress Jump\nframes 30\nshow Canvas/Controls\n"
-			+ "press Start\nframes 60\nshow\nframes 60\nshow\n");
+			+ "press Start\nframes 60\nshow\nframes 40\nshow Player\nframes 60\nshow Player\n");
 		Assert.True(o.IndexOf("♪ Title title start") > o.IndexOf("♪ Title controls hide"), "Start during the fade-in is ignored");
 		Assert.Contains("♪ Title controls show", o);
 		Assert.Equal("RGBA(1.000, 1.000, 1.000, 1.000)", Game.Field(o, "color", 0));
@@ -34,6 +34,8 @@ public class StartTests
 		// The start fade covers in 1.5 s: the scene handler's own 0.75 s fade, asked for during it, is dropped.
 		Assert.StartsWith("scene title", Game.Lines(o, "scene").Last(l => l.Contains(" time ") && o.IndexOf(l) < o.IndexOf("scene demoMain\n")));
 		Assert.Contains("scene demoMain\n♪ Music stage", o.Replace("\r", ""));
+		Assert.Equal("True", Game.Field(o, "disabled", 0));
+		Assert.Equal("False", Game.Field(o, "disabled", 1));
 	}
 
 	[Fact]

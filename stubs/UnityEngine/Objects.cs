@@ -63,7 +63,9 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
 			Type t = Array.Find(components, c => typeof(Transform).IsAssignableFrom(c)) ?? typeof(Transform);
-			transform = (Transform)AddComponent(t);
+			transform = (Transform)Activator.CreateInstance(t);
+			transform.go = this;
+			this.components.Add(transform);
 			Engine.Register(this);
 			foreach (Type c in components) { if (c != t) { AddComponent(c); } }
 		}

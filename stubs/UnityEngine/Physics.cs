@@ -153,8 +153,10 @@ namespace UnityEngine
 
 		internal static void Step(float dt) {
 			foreach (Rigidbody rb in Engine.All<Rigidbody>()) { Fall(rb, dt); }
+			// Newer colliders are told first: a patch laid on the ground comes before the ground.
 			List<Collider> all = Engine.All<Collider>();
-			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			all.Reverse();
+			List<(Collider, Collider)> now = new List<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++) {
 				all[i].Box(out Vector3 amin, out Vector3 amax);
 				for (int j = i + 1; j < all.Count; j++) {
@@ -165,14 +167,14 @@ namespace UnityEngine
 				}
 			}
 			foreach ((Collider a, Collider b) in now) {
-				string message = touching.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter";
+				string message = touching.Contains((a, b)) || touching.Contains((b, a)) ? "OnTriggerStay" : "OnTriggerEnter";
 				Tell(a, message, b);
 				Tell(b, message, a);
 			}
 			foreach ((Collider a, Collider b) in touching) {
-				if (!now.Contains((a, b)) && Live(a) && Live(b)) { Tell(a, "OnTriggerExit", b); Tell(b, "OnTriggerExit", a); }
+				if (!now.Contains((a, b)) && !now.Contains((b, a)) && Live(a) && Live(b)) { Tell(a, "OnTriggerExit", b); Tell(b, "OnTriggerExit", a); }
 			}
-			touching = now;
+			touching = new HashSet<(Collider, Collider)>(now);
 		}
 		static bool Live(Collider c) { return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy; }
 
