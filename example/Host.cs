@@ -89,7 +89,8 @@ public static class Host
 		output.WriteLine(go.name + (go.activeInHierarchy ? " active" : " inactive") + " tag " + go.tag + " layer " + go.layer
 			+ " position " + t.position + " rotation " + t.eulerAngles + " scale " + t.localScale);
 		foreach (Component c in go.GetComponents<Component>()) {
-			string on = c is Behaviour b ? (b.enabled ? "" : " (disabled)") : c is Collider col && !col.enabled ? " (disabled)" : "";
+			bool off = c.GetType().GetProperty("enabled")?.GetValue(c) is false;
+			string on = off ? " (disabled)" : "";
 			output.WriteLine("  " + c.GetType().Name + on);
 			for (Type type = c.GetType(); !IsBase(type); type = type.BaseType) {
 				const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;

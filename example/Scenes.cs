@@ -17,6 +17,7 @@ public static class Scenes
 		GameObject go = new GameObject(name, components);
 		if (parent != null) { go.transform.parent = parent; }
 		go.transform.localPosition = position;
+		go.transform.localRotation = Quaternion.identity;
 		return go;
 	}
 	// Assets are loaded once: every scene that names a clip gets the same one.
@@ -109,7 +110,8 @@ public static class Scenes
 		FacialExpression face = Add<FacialExpression>(p, f => { f.matMouth = new Material { name = "mouth" }; f.matEyes = new Material { name = "eyes" }; });
 		Player player = p.AddComponent<Player>();
 
-		GameObject cane = Make("Cane", p.transform, new Vector3(0, 2.5f, 2), typeof(AudioSource));
+		GameObject cane = Make("Cane", p.transform, new Vector3(0, 2.5f, 2));
+		cane.AddComponent<AudioSource>().clip = Clip("cane hit");
 		CapsuleCollider caneCollider = Add<CapsuleCollider>(cane, c => { c.radius = 1; c.height = 3; c.isTrigger = true; c.enabled = false; });
 		PlayerCane playerCane = Add<PlayerCane>(cane, c => { c.sfxHit = Clips("hit normal", "hit grass", "hit sand", "hit water", "hit metal", "hit wood"); c.hits = new List<int>(); });
 		Pool(cane, Engine.Prefab(() => {
@@ -118,9 +120,10 @@ public static class Scenes
 			Make("Dust", particle.transform, default(Vector3), typeof(ParticleSystem));
 			Make("Spark", particle.transform, default(Vector3), typeof(ParticleSystem));
 			return particle;
-		}), 3, true);
+		}), 2, true);
 
-		GameObject model = Make("Model", p.transform, default(Vector3), typeof(AudioSource), typeof(AudioSource));
+		GameObject model = Make("Model", p.transform, default(Vector3), typeof(AudioSource));
+		model.AddComponent<AudioSource>().clip = Clip("swing whoosh");
 		Animator animator = model.AddComponent<Animator>();
 		for (int n = 1; n <= 3; n++) {
 			animator.AddState(AnimClip("attack" + n, 0.5f, (0.1f, "ColliderCtrl", n), (0.35f, "ColliderCtrl", 0)), 1, "attack", n);
@@ -324,7 +327,7 @@ public static class Scenes
 	static void Enemies() {
 		GameObject amistal = Enemy("Amistal", new Vector3(0, 0, 60), 180, new Vector3(0, 3, 0), new[] { 0, 1 }, new[] { 0 });
 		amistal.GetComponent<AudioSource>().clip = Clip("spawn");
-		amistal.AddComponent<Amistal>().hp = 30;
+		Add<Amistal>(amistal, a => { a.hp = 30; a.explosionSettings = new ExplosionSettings(); });
 		Make("SpawnGoalR", amistal.transform, new Vector3(4, 6, 0));
 		Make("SpawnGoalL", amistal.transform, new Vector3(-4, 6, 0));
 		Pool(amistal, Engine.Prefab(() => {
@@ -340,7 +343,7 @@ public static class Scenes
 		GameObject oru = Enemy("Orudakoitan", new Vector3(30, 0, 50), 225, new Vector3(0, 2, 0), new[] { 2 }, new[] { 1 });
 		Make("orudakoitanHead", oru.transform.Find("Model"));
 		Make("orudakoitanBase", oru.transform.Find("Model"));
-		Add<Orudakoitan>(oru, o => { o.hp = 10; o.headCurve = AnimationCurve.Linear(0, 0, 1, 1); });
+		Add<Orudakoitan>(oru, o => { o.hp = 10; o.headCurve = AnimationCurve.Linear(0, 0, 1, 1); o.explosionSettings = new ExplosionSettings(); });
 		Pool(oru, Engine.Prefab(() => {
 			GameObject f = new GameObject("EnemyFireball");
 			f.AddComponent<EnemyFireball>();

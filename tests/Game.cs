@@ -50,6 +50,11 @@ public static class Game
 		return found[n < 0 ? found.Length + n : n].Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 	}
 
+	/// <summary>"(x, y, z)" as numbers.</summary>
+	public static float[] Vector(string text) {
+		return text.Trim('(', ')').Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+	}
+
 	/// <summary>The lines of `show` that begin with word (e.g. "fade", "screen").</summary>
 	public static string[] Lines(string output, string word) {
 		return output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(word + " ")).ToArray();

@@ -69,7 +69,8 @@ namespace UnityEngine
 
 	/// <summary>
 	/// Parameters and layer states. The controller is host data: AddState gives a clip its layer and
-	/// what starts it (a parameter taking a value, or nothing: the object being enabled).
+	/// what starts it (a parameter taking a value, or nothing: the object being enabled). A clip
+	/// started while another plays on its layer begins when that one ends.
 	/// </summary>
 	public class Animator : Behaviour
 	{
@@ -80,6 +81,7 @@ namespace UnityEngine
 		List<State> states = new List<State>();
 		[NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
 		[NonSerialized] Dictionary<int, Playing> layers = new Dictionary<int, Playing>();
+		[NonSerialized] Dictionary<int, State> queued = new Dictionary<int, State>();
 
 		public void AddState(AnimationClip clip, int layer, string parameter = null, object value = null) {
 			states.Add(new State { clip = clip, layer = layer, parameter = parameter, value = value });
@@ -98,12 +100,14 @@ namespace UnityEngine
 			parameters[name] = value;
 			if (!changed || !isOn || !gameObject.activeInHierarchy) { return; }
 			foreach (State s in states) {
-				if (s.parameter == name && value.Equals(s.value)) { layers[s.layer] = new Playing { state = s }; }
+				if (s.parameter != name || !value.Equals(s.value)) { continue; }
+				if (layers.ContainsKey(s.layer)) { queued[s.layer] = s; } else { layers[s.layer] = new Playing { state = s }; }
 			}
 		}
 
 		public void Play(string stateName, int layer) {
 			layers.Remove(layer);
+			queued.Remove(layer);
 			State s = states.Find(x => x.clip.name == stateName && x.layer == layer);
 			if (s != null) { layers[layer] = new Playing { state = s }; }
 		}
@@ -114,9 +118,10 @@ namespace UnityEngine
 
 		internal override void OnActivated() {
 			layers.Clear();
+			queued.Clear();
 			foreach (State s in states) { if (s.parameter == null) { layers[s.layer] = new Playing { state = s }; } }
 		}
-		internal override void OnDeactivated() { layers.Clear(); }
+		internal override void OnDeactivated() { layers.Clear(); queued.Clear(); }
 
 		internal void Advance(float dt) {
 			foreach (KeyValuePair<int, Playing> layer in new List<KeyValuePair<int, Playing>>(layers)) {
@@ -126,7 +131,9 @@ namespace UnityEngine
 				foreach (AnimationEvent e in p.state.clip.events) {
 					if (e.time > before && e.time <= p.time) { gameObject.SendMessage(e.functionName, e.intParameter); }
 				}
-				if (p.time >= p.state.clip.length && layers.TryGetValue(layer.Key, out Playing still) && still == p) { layers.Remove(layer.Key); }
+				if (p.time < p.state.clip.length || !layers.TryGetValue(layer.Key, out Playing still) || still != p) { continue; }
+				layers.Remove(layer.Key);
+				if (queued.Remove(layer.Key, out State next)) { layers[layer.Key] = new Playing { state = next }; }
 			}
 		}
 	}
