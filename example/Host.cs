@@ -2,6 +2,7 @@
 // on the stand-in engine from text commands, one a line.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -110,8 +111,11 @@ public static class Host
 	static string Format(float f) { return f.ToString("0.####", CultureInfo.InvariantCulture); }
 
 	static string Fields(object v) {
-		FieldInfo[] fields = v.GetType().GetFields();
-		return fields.Length == 0 ? "" : "{" + string.Join(", ", fields.Select(f => f.Name + ": " + Value(f.GetValue(v)))) + "}";
+		List<FieldInfo> fields = new List<FieldInfo>();
+		for (Type t = v.GetType(); t != typeof(UnityEngine.Object) && t != typeof(object); t = t.BaseType) {
+			fields.AddRange(t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(f => !f.Name.Contains("<")));
+		}
+		return fields.Count == 0 ? "" : "{" + string.Join(", ", fields.Select(f => f.Name + ": " + Value(f.GetValue(v)))) + "}";
 	}
 
 	static string Value(object v) {

@@ -12,6 +12,6 @@ public class Talkable : MonoBehaviour, IInteractable
     }
     public void Interact()
     {
-        
+        FindObjectOfType<PlayerCamera>().Interact(this);
     }
 }

@@ -113,7 +113,7 @@ public class PlayerTests
 	[Fact]
 	public void EyesBlinkSwingsSetTheFaceAndQuittingPutsTheMaterialsBack() {
 		string blinks = Play(string.Concat(Enumerable.Repeat("frames 3\nshow Player\n", 120)));
-		Assert.Contains("eyes{color: RGBA(1.000, 1.000, 1.000, 1.000), mainTextureOffset: (0.00, -0.25)}", blinks);
+		Assert.Contains("mainTextureOffset: (0.00, -0.25)", string.Join("\n", blinks.Split('\n').Where(l => l.StartsWith("    matEyes = "))));
 		string o = Play("press Attack\nframes 10\nshow Player\nclick Player OnApplicationQuit\nshow Player\n");
 		Assert.Contains("mainTextureOffset: (0.00, 0.75)", Game.Field(o, "matMouth", 0));
 		Assert.Contains("mainTextureOffset: (0.00, -0.12)", Game.Field(o, "matEyes", 0));
