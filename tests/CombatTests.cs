@@ -4,8 +4,6 @@ using Xunit;
 
 public class CombatTests
 {
-	static string Play(string commands) { return Game.Run(Game.InDemo + commands); }
-	static int Count(string o, string line) { return o.Split('\n').Count(l => l.TrimEnd('\r') == line); }
 
 	const string FaceDummy = "axis Horizontal -1\nframes 2\naxis Horizontal 0\nframes 2\n";
 	const string Combo = "press Attack\nframes 20\npress Attack\nframes 25\npress Attack\nframes 70\n";
@@ -24,9 +22,9 @@ public class CombatTests
 
 	[Fact]
 	public void ComboChainsThreeSwingsEachStrikingTheRockOnceWithASpark() {
-		string o = Play(FaceRock + "show Player/Cane\n" + Combo + "show Player/Cane\n");
+		string o = Game.Play(FaceRock + "show Player/Cane\n" + Combo + "show Player/Cane\n");
 		Assert.True(o.IndexOf("♪ Model swing1") < o.IndexOf("♪ Model swing2") && o.IndexOf("♪ Model swing2") < o.IndexOf("♪ Model swing3"));
-		Assert.Equal(3, Count(o, "♪ Cane hit normal"));
+		Assert.Equal(3, Game.Count(o, "♪ Cane hit normal"));
 		// The collider is on only during a swing; each hit took a spark from the pool, which grew by one.
 		Assert.Equal(2, Regex.Matches(o, "^  CapsuleCollider \\(disabled\\)", RegexOptions.Multiline).Count);
 		Assert.Equal("[Particle(Clone), Particle(Clone)]", Game.Field(o, "pool", 0));
@@ -35,20 +33,20 @@ public class CombatTests
 
 	[Fact]
 	public void ASecondPressBeforeTheComboWindowIsIgnored() {
-		string o = Play(FaceRock + "press Attack\nframes 5\npress Attack\nframes 60\n");
+		string o = Game.Play(FaceRock + "press Attack\nframes 5\npress Attack\nframes 60\n");
 		Assert.Contains("♪ Model swing1", o);
 		Assert.DoesNotContain("♪ Model swing2", o);
-		Assert.Equal(1, Count(o, "♪ Cane hit normal"));
+		Assert.Equal(1, Game.Count(o, "♪ Cane hit normal"));
 	}
 
 	[Fact]
 	public void TheWallGivesItsOwnHitSound() {
-		Assert.Contains("♪ Cane hit metal", Play("axis Vertical -1\nframes 10\naxis Vertical 0\nframes 2\npress Attack\nframes 40\n"));
+		Assert.Contains("♪ Cane hit metal", Game.Play("axis Vertical -1\nframes 10\naxis Vertical 0\nframes 2\npress Attack\nframes 40\n"));
 	}
 
 	[Fact]
 	public void AHitKnocksTheDummyAwayByItsDamage() {
-		string o = Play(FaceDummy + "press Attack\nframes 7\nshow Dummy\n");
+		string o = Game.Play(FaceDummy + "press Attack\nframes 7\nshow Dummy\n");
 		Assert.Contains("♪ Cane cane hit", o);
 		// 30 x damage 10 as force over one physics step: 6 units a second away from the player (-x).
 		float[] v = Game.Vector(Game.Field(o, "velocity"));
@@ -58,7 +56,7 @@ public class CombatTests
 
 	[Fact]
 	public void AmistalIsStruckOnceASwingThenSpinsInABigExplosionExplodesAndDrops() {
-		string o = Play(BehindAmistal + "press Attack\nframes 20\nshow Amistal\npress Attack\nframes 25\nshow Amistal\nframes 70\nshow Amistal\nshow\n");
+		string o = Game.Play(BehindAmistal + "press Attack\nframes 20\nshow Amistal\npress Attack\nframes 25\nshow Amistal\nframes 70\nshow Amistal\nshow\n");
 		Assert.Equal("20", Game.Field(o, "hp", 0));
 		Assert.Equal("0", Game.Field(o, "hp", 1));
 		Assert.Equal("4", Game.Field(o, "deathSpinMulti", 1));
@@ -70,7 +68,7 @@ public class CombatTests
 
 	[Fact]
 	public void RadarSpotsThePlayerInFrontPulsesTheHudAndClearsOutsideTheGrownRadius() {
-		string o = Play(InFrontOfAmistal + "frames 10\nshow Canvas/EnergyBar/Spotted\nshow Amistal/Radar\n"
+		string o = Game.Play(InFrontOfAmistal + "frames 10\nshow Canvas/EnergyBar/Spotted\nshow Amistal/Radar\n"
 			+ "axis Vertical -1\nframes 30\naxis Vertical 0\nframes 5\nshow Canvas/EnergyBar/Spotted\nshow Amistal/Radar\n");
 		Assert.Contains("♪ EnergyBar spotted", o);
 		Assert.Contains("♪ Amistal spawn", o);
@@ -83,7 +81,7 @@ public class CombatTests
 
 	[Fact]
 	public void AmistalSpawnsAlternatingMinionsThatFlyAtThePlayerAndExplodeHurtingOnce() {
-		string o = Play(InFrontOfAmistal + "frames 75\nshow\n" + string.Concat(Enumerable.Repeat("frames 5\nshow Canvas/EnergyBar\n", 30)));
+		string o = Game.Play(InFrontOfAmistal + "frames 75\nshow\n" + string.Concat(Enumerable.Repeat("frames 5\nshow Canvas/EnergyBar\n", 30)));
 		float[][] minions = Regex.Matches(o, "^  AmistalSpawn\\(Clone\\) \\(([^)]*)\\)", RegexOptions.Multiline).Select(m => Game.Vector(m.Groups[1].Value)).ToArray();
 		Assert.True(minions[0][0] < -2 && minions[1][0] > 1, "right goal, then left");
 		Assert.Contains("♪ Player hurt", o);
@@ -95,18 +93,18 @@ public class CombatTests
 	[Fact]
 	public void AFullFixedPoolGivesNoMinionAndIsReused() {
 		// Spotted, then at the edge of the grown radius: the minions fly long, all three are out.
-		string o = Play(InFrontOfAmistal + "frames 2\naxis Vertical -1\nframes 22\naxis Vertical 0\nframes 245\nshow Amistal\nframes 60\n");
+		string o = Game.Play(InFrontOfAmistal + "frames 2\naxis Vertical -1\nframes 22\naxis Vertical 0\nframes 245\nshow Amistal\nframes 60\n");
 		string first = o.Substring(0, o.IndexOf("Amistal active"));
-		Assert.Equal(3, Count(first, "♪ Amistal spawn"));
+		Assert.Equal(3, Game.Count(first, "♪ Amistal spawn"));
 		Assert.Equal("[AmistalSpawn(Clone), AmistalSpawn(Clone), AmistalSpawn(Clone)]", Game.Field(o, "pool"));
 	}
 
 	[Fact]
 	public void OrudakoitanShootsFireballsThatHurtAndDiesFromItsBodyUpThroughItsHead() {
-		string shot = Play(InFrontOfOrudakoitan + "frames 80\nshow Canvas/EnergyBar\n");
+		string shot = Game.Play(InFrontOfOrudakoitan + "frames 80\nshow Canvas/EnergyBar\n");
 		Assert.Contains("♪ Player hurt", shot);
 		Assert.Equal("120", Game.Field(shot, "energy"));
-		string o = Play(BehindOrudakoitan + "press Attack\nframes 12\nshow Orudakoitan/Model/orudakoitanBase\nshow Orudakoitan/Model/orudakoitanHead\nframes 30\nshow\n");
+		string o = Game.Play(BehindOrudakoitan + "press Attack\nframes 12\nshow Orudakoitan/Model/orudakoitanBase\nshow Orudakoitan/Model/orudakoitanHead\nframes 30\nshow\n");
 		Assert.StartsWith("orudakoitanBase inactive", o.Substring(o.IndexOf("orudakoitanBase ")));
 		Assert.InRange(Game.Position(o, "orudakoitanHead")[1], 0.5f, 5.2f);
 		Assert.Contains("  Explosion(Clone) (30.00, 0.00, 50.00)", o);
@@ -118,7 +116,7 @@ public class CombatTests
 	[Fact]
 	public void TheDeathExplosionGrowsSparksAndFadesItsHaze() {
 		const string show = "show Pool - Explosion/Explosion(Clone)\n";
-		string o = Play(BehindOrudakoitan + "press Attack\nframes 8\n" + show + "frames 20\n" + show + "frames 50\n" + show
+		string o = Game.Play(BehindOrudakoitan + "press Attack\nframes 8\n" + show + "frames 20\n" + show + "frames 50\n" + show
 			+ "show Pool - Explosion/Explosion(Clone)/explosionSparks\nframes 60\n" + show);
 		string[] states = Regex.Matches(o, "^Explosion\\(Clone\\) (\\w+) .* scale \\(([^,]*),", RegexOptions.Multiline).Select(m => m.Groups[1].Value + " " + m.Groups[2].Value).ToArray();
 		Assert.Matches("^active 0\\.", states[0]);
@@ -133,7 +131,7 @@ public class CombatTests
 	[Fact]
 	public void TouchingADropAddsItsZennyWithItsSoundAndTheCollectClipEndsIt() {
 		// Amistal's first drop (50 zenny) has come to rest at (23.64, 0, 49.91); the player is at (0.47, 0, 63.47).
-		string o = Play(KillAmistalFromBehind + "show Pool - Pickup/Pickup(Clone)\naxis Horizontal 1\nframes 50\naxis Horizontal 0\naxis Vertical -1\nframes 29\naxis Vertical 0\nframes 10\n"
+		string o = Game.Play(KillAmistalFromBehind + "show Pool - Pickup/Pickup(Clone)\naxis Horizontal 1\nframes 50\naxis Horizontal 0\naxis Vertical -1\nframes 29\naxis Vertical 0\nframes 10\n"
 			+ "show Canvas/EnergyBar\nshow Pool - Pickup/Pickup(Clone)\nframes 30\nshow Pool - Pickup/Pickup(Clone)\n");
 		Assert.Equal("Zenny", Game.Field(o, "myType", 0));
 		Assert.Contains("♪ EnergyBar zenny pickup", o);
@@ -146,7 +144,7 @@ public class CombatTests
 	public void ADropLeftAloneFlickersAfterSixSecondsAndIsGoneAtSeven() {
 		// Amistal dies 96 frames after the first swing and drops; its first drop is shown every 3 frames from 5.7 s on.
 		string shows = string.Concat(Enumerable.Repeat("frames 3\nshow Pool - Pickup/Pickup(Clone)/zenny0\n", 30));
-		string o = Play(BehindAmistal + "press Attack\nframes 20\npress Attack\nframes 418\n" + shows);
+		string o = Game.Play(BehindAmistal + "press Attack\nframes 20\npress Attack\nframes 418\n" + shows);
 		string[] states = o.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("zenny0 ") || l.StartsWith("  MeshRenderer"))
 			.Select(l => l.StartsWith("zenny0 inactive") ? "gone" : l == "  MeshRenderer" ? "on" : l.StartsWith("  MeshRenderer") ? "off" : null).Where(x => x != null).ToArray();
 		string run = string.Join(" ", states);
@@ -157,7 +155,7 @@ public class CombatTests
 
 	[Fact]
 	public void AHitOnTheGroundStunsAndPushesAwayAndTheBarShowsTheEnergy() {
-		string o = Play(InFrontOfOrudakoitan + "frames 58\nshow Player\nshow Canvas/EnergyBar/Energy\nframes 60\nshow Player\n");
+		string o = Game.Play(InFrontOfOrudakoitan + "frames 58\nshow Player\nshow Canvas/EnergyBar/Energy\nframes 60\nshow Player\n");
 		Assert.Contains("♪ Player hurt", o);
 		Assert.Equal("Hurt", Game.Field(o, "currentState", 0));
 		Assert.Equal("Idle", Game.Field(o, "currentState", 1));
@@ -168,7 +166,7 @@ public class CombatTests
 
 	[Fact]
 	public void AHitInTheAirKnocksDownThrowingUpThenFlashesInvincibleAfterLanding() {
-		string o = Play(InFrontOfOrudakoitan + "frames 52\npress Jump\nframes 6\nshow Player\n" + string.Concat(Enumerable.Repeat("frames 3\nshow Player/Model\n", 30)) + "frames 150\nshow Player\n");
+		string o = Game.Play(InFrontOfOrudakoitan + "frames 52\npress Jump\nframes 6\nshow Player\n" + string.Concat(Enumerable.Repeat("frames 3\nshow Player/Model\n", 30)) + "frames 150\nshow Player\n");
 		Assert.Contains("♪ Player knocked down", o);
 		Assert.Equal("True", Game.Field(o, "invincible", 0));
 		string after = o.Substring(o.IndexOf("♪ Player hit the ground"));
@@ -180,7 +178,7 @@ public class CombatTests
 	[Fact]
 	public void AnEnergyDropAtFullEnergyKeepsTheBarAtItsMaximum() {
 		// Orudakoitan's energy drop comes to rest at (39.8, 0, 17.57); the player is at (32.14, 0, 53.14).
-		string o = Play(BehindOrudakoitan + "press Attack\nframes 280\naxis Vertical -1\nframes 76\naxis Vertical 0\naxis Horizontal 1\nframes 16\naxis Horizontal 0\nframes 5\n"
+		string o = Game.Play(BehindOrudakoitan + "press Attack\nframes 280\naxis Vertical -1\nframes 76\naxis Vertical 0\naxis Horizontal 1\nframes 16\naxis Horizontal 0\nframes 5\n"
 			+ "show Canvas/EnergyBar\nshow Canvas/EnergyBar/Energy\n");
 		Assert.Contains("♪ EnergyBar energy pickup", o);
 		Assert.Equal("150", Game.Field(o, "energy"));
@@ -189,7 +187,7 @@ public class CombatTests
 
 	[Fact]
 	public void AtNoEnergyTheScreenFadesAndTheGameOverSceneLoadsWithItsMusic() {
-		string o = Play("axis Horizontal 1\nframes 64\naxis Horizontal 0\npress Etc\naxis Vertical 1\nframes 1500\n");
+		string o = Game.Play("axis Horizontal 1\nframes 64\naxis Horizontal 0\npress Etc\naxis Vertical 1\nframes 1500\n");
 		string end = o.Substring(o.LastIndexOf("♪ Player knocked down"));
 		Assert.Contains("♪ Player hit the ground", end);
 		Assert.Contains("scene sceneGameOver\n♪ Music gameover", end.Replace("\r", ""));

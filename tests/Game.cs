@@ -23,6 +23,12 @@ public static class Game
 	/// <summary>From the title to demoMain, with input back on.</summary>
 	public const string InDemo = "frames 60\npress Start\nframes 150\n";
 
+	/// <summary>Runs the commands in demoMain, once its fade-in has ended.</summary>
+	public static string Play(string commands) { return Run(InDemo + commands); }
+
+	/// <summary>How many lines of the output are exactly line.</summary>
+	public static int Count(string output, string line) { return output.Split('\n').Count(l => l.TrimEnd('\r') == line); }
+
 	public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"); }
 
 	public static string Run(string commands, string prefs = null) {

@@ -3,8 +3,6 @@ using Xunit;
 
 public class InteractionTests
 {
-	static string Play(string commands) { return Game.Run(Game.InDemo + commands); }
-	static int Count(string o, string line) { return o.Split('\n').Count(l => l.TrimEnd('\r') == line); }
 
 	const string Etc = "press Etc\nframes 1\nrelease Etc\n";
 	const string AtRuinDoor = "axis Horizontal 1\nframes 11\naxis Horizontal 0\nframes 2\n";
@@ -14,14 +12,14 @@ public class InteractionTests
 
 	[Fact]
 	public void EtcInteractsOnlyWhileIdleAndNotSwinging() {
-		Assert.DoesNotContain("♪ DoorRuin", Play(AtRuinDoor + "press Attack\nframes 1\n" + Etc + "frames 60\n"));
-		Assert.DoesNotContain("♪ DoorRuin", Play("axis Horizontal 1\nframes 11\npress Etc\nframes 1\nrelease Etc\naxis Horizontal 0\nframes 60\n"));
-		Assert.Contains("♪ DoorRuin open start", Play(AtRuinDoor + Etc + "frames 5\n"));
+		Assert.DoesNotContain("♪ DoorRuin", Game.Play(AtRuinDoor + "press Attack\nframes 1\n" + Etc + "frames 60\n"));
+		Assert.DoesNotContain("♪ DoorRuin", Game.Play("axis Horizontal 1\nframes 11\npress Etc\nframes 1\nrelease Etc\naxis Horizontal 0\nframes 60\n"));
+		Assert.Contains("♪ DoorRuin open start", Game.Play(AtRuinDoor + Etc + "frames 5\n"));
 	}
 
 	[Fact]
 	public void TheRuinDoorSlidesOpenWithItsSoundsAndShutsWhenThePlayerIsFarAway() {
-		string o = Play(AtRuinDoor + Etc + "frames 30\nshow DoorRuin/Door0\nframes 40\nshow DoorRuin/Door0\nshow DoorRuin/Door1\n"
+		string o = Game.Play(AtRuinDoor + Etc + "frames 30\nshow DoorRuin/Door0\nframes 40\nshow DoorRuin/Door0\nshow DoorRuin/Door1\n"
 			+ "axis Horizontal -1\nframes 30\naxis Horizontal 0\nframes 60\nshow DoorRuin/Door0\naxis Horizontal -1\nframes 10\naxis Horizontal 0\nframes 90\nshow DoorRuin/Door0\n");
 		string[] sounds = o.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("♪ DoorRuin")).ToArray();
 		Assert.Equal(new[] { "♪ DoorRuin open start", "♪ DoorRuin open loop", "♪ DoorRuin open stop", "♪ DoorRuin shut start", "♪ DoorRuin shut loop", "♪ DoorRuin shut stop" }, sounds);
@@ -35,9 +33,9 @@ public class InteractionTests
 
 	[Fact]
 	public void DoorAFadesOutWithTheMusicAndPutsThePlayerInFrontOfDoorB() {
-		string o = Play(AtDoorA + Etc + "frames 60\nshow Music\nframes 70\nshow Player\nframes 60\nshow Player\n");
+		string o = Game.Play(AtDoorA + Etc + "frames 60\nshow Music\nframes 70\nshow Player\nframes 60\nshow Player\n");
 		Assert.InRange(Game.Number(o, "volume", 0), 0.1f, 0.5f);
-		Assert.Equal(2, Count(o, "♪ Music stage"));
+		Assert.Equal(2, Game.Count(o, "♪ Music stage"));
 		Assert.Equal(new[] { 0f, 0f, -42f }, Game.Position(o, "Player", 0));
 		Assert.Contains("rotation (0.00, 180.00, 0.00)", o.Split('\n').Last(l => l.StartsWith("Player active")));
 		Assert.Equal("True", Game.Field(o, "disabled", 0));
@@ -46,7 +44,7 @@ public class InteractionTests
 
 	[Fact]
 	public void TalkingSnapsTheCameraToTheLookPointAndTypesTheDialogueInColour() {
-		string o = Play(Etc + "frames 30\nshow Camera/Main Camera\nshow Player/Model\nshow Canvas/TextBox\nshow Canvas/TextBox/Text\nframes 90\nshow Canvas/TextBox/Text\n");
+		string o = Game.Play(Etc + "frames 30\nshow Camera/Main Camera\nshow Player/Model\nshow Canvas/TextBox\nshow Canvas/TextBox/Text\nframes 90\nshow Canvas/TextBox/Text\n");
 		Assert.Equal(new[] { 0f, 4f, 2f }, Game.Position(o, "Main Camera"));
 		Assert.Contains("rotation (33.69, 0.00, 0.00)", o.Split('\n').First(l => l.StartsWith("Main Camera active")));
 		Assert.StartsWith("Model inactive", o.Substring(o.IndexOf("Model ")));
@@ -54,28 +52,28 @@ public class InteractionTests
 		string half = Game.Field(o, "text", 0);
 		Assert.True(half.Length > 5 && half.Length < 40, half);
 		Assert.Equal("\"Welcome to the <color=#0AFF83FF>ruins</color>. Mind the <color=#FF0000FF>fire</color>!\"", Game.Field(o, "text", 1));
-		Assert.Equal(36, Count(o, "♪ TextBox blip"));
+		Assert.Equal(36, Game.Count(o, "♪ TextBox blip"));
 	}
 
 	[Fact]
 	public void TFinishesTheLineAtOnce() {
-		string o = Play(Etc + "frames 20\npress T\nframes 2\nshow Canvas/TextBox/Text\n");
+		string o = Game.Play(Etc + "frames 20\npress T\nframes 2\nshow Canvas/TextBox/Text\n");
 		Assert.Equal("\"Welcome to the <color=#0AFF83FF>ruins</color>. Mind the <color=#FF0000FF>fire</color>!\"", Game.Field(o, "text"));
-		Assert.True(Count(o, "♪ TextBox blip") < 36);
+		Assert.True(Game.Count(o, "♪ TextBox blip") < 36);
 	}
 
 	[Fact]
 	public void QuicktestFadesTheScreenAndChimesEveryTwoSeconds() {
 		// demoMain has run 1 s: the first chime comes at 2 s, the next at 4 s.
-		string o = Play(FacingQuicktest + "frames 100\n" + Etc + "frames 30\nshow\nframes 60\n");
+		string o = Game.Play(FacingQuicktest + "frames 100\n" + Etc + "frames 30\nshow\nframes 60\n");
 		Assert.InRange(Game.Vector(Game.Lines(o, "fade").Single().Split("RGBA")[1])[3], 0.6f, 0.75f);
-		Assert.Equal(1, Count(o.Substring(0, o.LastIndexOf("fade ")), "♪ QUICKTEST chime"));
-		Assert.Equal(2, Count(o, "♪ QUICKTEST chime"));
+		Assert.Equal(1, Game.Count(o.Substring(0, o.LastIndexOf("fade ")), "♪ QUICKTEST chime"));
+		Assert.Equal(2, Game.Count(o, "♪ QUICKTEST chime"));
 	}
 
 	[Fact]
 	public void PauseStopsTimeInputAndEffectsShowsStatusAndTabsAndCloses() {
-		string o = Play("axis Vertical -1\nframes 2\naxis Vertical 0\nframes 2\n" + Paused + "show\nshow Canvas/PauseMenu\nshow Player\nshow GameManager\n"
+		string o = Game.Play("axis Vertical -1\nframes 2\naxis Vertical 0\nframes 2\n" + Paused + "show\nshow Canvas/PauseMenu\nshow Player\nshow GameManager\n"
 			+ "show Canvas/PauseMenu/Energy\nshow Canvas/PauseMenu/EnergyBack\nshow Canvas/PauseMenu/Time\n"
 			+ "press Alpha3\naxis Vertical 1\nframes 10\nshow\nshow Player\naxis Vertical 0\n"
 			+ "click Canvas/PauseMenu SetTab 2\nclick Canvas/PauseMenu OnCursorEnter Some words\nframes 1\nshow Canvas/PauseMenu/Normal\nshow Canvas/PauseMenu/Options\nshow Canvas/PauseMenu/Info\n"
@@ -106,7 +104,7 @@ public class InteractionTests
 	[Fact]
 	public void OptionsFlipStepWrapAndSetTheMixerInDecibels() {
 		const string menu = "click Canvas/PauseMenu ";
-		string o = Play(Paused + "show Canvas/PauseMenu/Options/VolBarSFX\n" + menu + "OptionCameraInversion\n" + menu + "OptionMouseCamera\n" + menu + "OptionScreen\n"
+		string o = Game.Play(Paused + "show Canvas/PauseMenu/Options/VolBarSFX\n" + menu + "OptionCameraInversion\n" + menu + "OptionMouseCamera\n" + menu + "OptionScreen\n"
 			+ menu + "OptionResolution 1\n" + menu + "OptionResolution 1\n" + menu + "OptionResolution 1\n" + menu + "OptionQuality 1\n" + menu + "OptionQuality -1\n"
 			+ menu + "OptionSliderBGM 0.5\n" + menu + "OptionSliderSFX 0.25\n" + menu + "OptionSliderVOX 0\n"
 			+ "frames 2\nshow\nshow Canvas/PauseMenu/Options/Camera\nshow Canvas/PauseMenu/Options/Mouse\nshow Canvas/PauseMenu/Options/Screen\n"

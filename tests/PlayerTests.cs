@@ -4,11 +4,10 @@ using Xunit;
 
 public class PlayerTests
 {
-	static string Play(string commands) { return Game.Run(Game.InDemo + commands); }
 
 	[Fact]
 	public void WalksWithTheCameraTurnsToFaceItSlowsWithEtcAndIdlesAfterTenSeconds() {
-		string o = Play("axis Horizontal2 1\nframes 27\naxis Horizontal2 0\naxis Vertical 1\nframes 30\nshow Player\npress Etc\nframes 30\nshow Player\n"
+		string o = Game.Play("axis Horizontal2 1\nframes 27\naxis Horizontal2 0\naxis Vertical 1\nframes 30\nshow Player\npress Etc\nframes 30\nshow Player\n"
 			+ "release Etc\naxis Vertical 0.05\nframes 2\nshow Player\nframes 30\nshow Player\naxis Vertical 0\nframes 620\nshow Player/Model\n");
 		// The camera turned 90 degrees right, so forward on the stick walks along +x, facing it.
 		float[] walked = Game.Position(o, "Player", 0);
@@ -29,8 +28,8 @@ public class PlayerTests
 	[Fact]
 	public void JumpIsHigherWhileHeldLandsWithItsSoundsAndFreezesAfterALongFall() {
 		string shows = string.Concat(Enumerable.Repeat("frames 3\nshow Player\n", 40));
-		string held = Play("press Jump\n" + shows);
-		string tapped = Play("press Jump\nframes 1\nrelease Jump\n" + shows);
+		string held = Game.Play("press Jump\n" + shows);
+		string tapped = Game.Play("press Jump\nframes 1\nrelease Jump\n" + shows);
 		Assert.Contains("♪ Player jump", held);
 		Assert.True(Peak(held) > Peak(tapped) + 3, Peak(held) + " vs " + Peak(tapped));
 		Assert.Equal(0f, Game.Position(held, "Player")[1], 2);
@@ -43,7 +42,7 @@ public class PlayerTests
 
 	[Fact]
 	public void FallingOffTheWorldPutsThePlayerBackAtTheOrigin() {
-		string o = Play("axis Horizontal -1\nframes 440\naxis Horizontal 0\nframes 60\nshow Player\nframes 120\nshow Player\n");
+		string o = Game.Play("axis Horizontal -1\nframes 440\naxis Horizontal 0\nframes 60\nshow Player\nframes 120\nshow Player\n");
 		Assert.True(Game.Position(o, "Player", 0)[1] < -20);
 		float[] back = Game.Position(o, "Player", 1);
 		Assert.Equal(0f, back[1], 2);
@@ -52,7 +51,7 @@ public class PlayerTests
 
 	[Fact]
 	public void CameraTurnsWithStickAndMouseEdgeSnapsBackAndFollowsThePlayer() {
-		string o = Play("mouse 1270 600\nframes 30\nshow Camera\npress F5\nframes 30\nshow Camera\nmouse 640 360\npress Camera Snap\nframes 60\nshow Camera\n"
+		string o = Game.Play("mouse 1270 600\nframes 30\nshow Camera\npress F5\nframes 30\nshow Camera\nmouse 640 360\npress Camera Snap\nframes 60\nshow Camera\n"
 			+ "axis Vertical2 1\nframes 20\naxis Vertical2 0\naxis Vertical 1\nframes 10\naxis Vertical 0\nframes 1\nshow Camera\nshow Player\n");
 		Assert.NotEqual("(0.00, 0.00, 0.00)", Game.Field(o, "rotMove", 0));
 		Assert.Equal("False", Game.Field(o, "MOUSE", 1));
@@ -66,7 +65,7 @@ public class PlayerTests
 
 	[Fact]
 	public void PitchIsClampedAndTheCameraDistanceFollowsIt() {
-		string o = Play("axis Vertical2 1\nframes 120\nshow Camera/Main Camera\naxis Vertical2 -1\nframes 240\nshow Camera/Main Camera\nshow Camera\n");
+		string o = Game.Play("axis Vertical2 1\nframes 120\nshow Camera/Main Camera\naxis Vertical2 -1\nframes 240\nshow Camera/Main Camera\nshow Camera\n");
 		Assert.Contains("(-40.00, 0.00, 0.00)", Game.Field(o, "rotMove"));
 		Assert.Contains("rotation (65.00, 0.00, 0.00)", o);
 		float[] rig = Game.Position(o, "Camera"), low = Game.Position(o, "Main Camera", 0), high = Game.Position(o, "Main Camera", 1);
@@ -81,7 +80,7 @@ public class PlayerTests
 	[Fact]
 	public void TheWallBetweenCameraAndPlayerIsHiddenOnlyWhileACastMeetsIt() {
 		// Both casts meet the Wall at the start; after a quarter turn one does, and it stays hidden.
-		string o = Play("show Wall\nshow Camera\naxis Horizontal2 1\nframes 12\naxis Horizontal2 0\nframes 1\nshow Wall\nshow Camera\n"
+		string o = Game.Play("show Wall\nshow Camera\naxis Horizontal2 1\nframes 12\naxis Horizontal2 0\nframes 1\nshow Wall\nshow Camera\n"
 			+ "axis Horizontal2 1\nframes 1\naxis Horizontal2 0\nframes 1\nshow Wall\n");
 		Assert.Equal("[Wall, Wall]", Game.Field(o, "hitWall", 0));
 		Assert.Equal("False", Game.Field(o, "enabled", 1));
@@ -92,7 +91,7 @@ public class PlayerTests
 
 	[Fact]
 	public void FootstepsPlayTheSurfaceLandedOnButNotInTheFirstSecond() {
-		string o = Play("press Jump\nframes 1\nrelease Jump\nframes 60\naxis Vertical 1\nframes 36\naxis Vertical 0\nframes 2\n"
+		string o = Game.Play("press Jump\nframes 1\nrelease Jump\nframes 60\naxis Vertical 1\nframes 36\naxis Vertical 0\nframes 2\n"
 			+ "press Jump\nframes 1\nrelease Jump\nframes 60\npress Jump\nframes 1\nrelease Jump\nframes 60\n");
 		string[] steps = o.Split('\n').Where(l => l.StartsWith("♪ Foot")).ToArray();
 		// Each landing is a trigger exit and a new enter; none was heard when the level began.
@@ -101,7 +100,7 @@ public class PlayerTests
 
 	[Fact]
 	public void PushBlockBacksTheIdlePlayerOffAndTheBeamBacksOffASwing() {
-		string o = Play("axis Vertical 1\nframes 24\naxis Vertical 0\nframes 31\nshow Player\naxis Vertical -1\nframes 4\naxis Vertical 0\nframes 2\nshow Player\n"
+		string o = Game.Play("axis Vertical 1\nframes 24\naxis Vertical 0\nframes 31\nshow Player\naxis Vertical -1\nframes 4\naxis Vertical 0\nframes 2\nshow Player\n"
 			+ "frames 30\nshow Player\npress Attack\nframes 20\nshow Player\n");
 		Assert.InRange(Game.Position(o, "Player", 0)[2], 9.5f, 10f);
 		// Standing under the Beam does nothing; a swing is pushed back until the head is out.
@@ -112,9 +111,9 @@ public class PlayerTests
 
 	[Fact]
 	public void EyesBlinkSwingsSetTheFaceAndQuittingPutsTheMaterialsBack() {
-		string blinks = Play(string.Concat(Enumerable.Repeat("frames 3\nshow Player\n", 120)));
+		string blinks = Game.Play(string.Concat(Enumerable.Repeat("frames 3\nshow Player\n", 120)));
 		Assert.Contains("mainTextureOffset: (0.00, -0.25)", string.Join("\n", blinks.Split('\n').Where(l => l.StartsWith("    matEyes = "))));
-		string o = Play("press Attack\nframes 10\nshow Player\nclick Player OnApplicationQuit\nshow Player\n");
+		string o = Game.Play("press Attack\nframes 10\nshow Player\nclick Player OnApplicationQuit\nshow Player\n");
 		Assert.Contains("mainTextureOffset: (0.00, 0.75)", Game.Field(o, "matMouth", 0));
 		Assert.Contains("mainTextureOffset: (0.00, -0.12)", Game.Field(o, "matEyes", 0));
 		Assert.Contains("mainTextureOffset: (0.00, 0.00)", Game.Field(o, "matMouth", 1));
@@ -123,7 +122,7 @@ public class PlayerTests
 
 	[Fact]
 	public void SceneryMoves() {
-		string o = Play("show Elevator\nframes 30\nshow Elevator\nframes 60\nshow Elevator\nshow Sturm\nshow Water\nshow Skybox\nshow Orbit\naxis Mouse X 10\nframes 3\nshow Orbit\n");
+		string o = Game.Play("show Elevator\nframes 30\nshow Elevator\nframes 60\nshow Elevator\nshow Sturm\nshow Water\nshow Skybox\nshow Orbit\naxis Mouse X 10\nframes 3\nshow Orbit\n");
 		Assert.NotEqual(Game.Position(o, "Elevator", 0)[1], Game.Position(o, "Elevator", 1)[1]);
 		Assert.True(Game.Position(o, "Elevator", 2)[1] < Game.Position(o, "Elevator", 1)[1] + 5);
 		Assert.DoesNotContain("rotation (0.00, 0.00, 0.00)", o.Substring(o.IndexOf("Sturm active")).Split('\n')[0]);

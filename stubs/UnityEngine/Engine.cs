@@ -13,7 +13,6 @@ namespace UnityEngine
 	{
 		public static TextWriter Out = Console.Out;
 		public static bool QuitRequested { get; internal set; }
-		public static int FrameCount { get { return frame; } }
 
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Object> toDestroy = new List<Object>();

@@ -154,8 +154,7 @@ namespace UnityEngine
 	}
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
 	}
 	public class TextAsset : Object
 	{
@@ -169,7 +168,6 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset;
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
 	}
 
 	public class Renderer : Component
