@@ -286,7 +286,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType) {
 				bool builtIn = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized || f.IsInitOnly || !(builtIn || f.IsPublic || f.IsDefined(typeof(SerializeField), false))) { continue; }
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(builtIn || f.IsPublic || f.IsDefined(typeof(SerializeField), false))) { continue; }
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 				}
 			}
@@ -305,7 +305,7 @@ namespace UnityEngine
 				foreach (object x in (IList)v) { l.Add(CopyValue(x, map)); }
 				return l;
 			}
-			if (t.IsClass && t.IsSerializable && t.Assembly != typeof(object).Assembly) {
+			if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly) {
 				object n = Activator.CreateInstance(t);
 				CopyFields(v, n, map);
 				return n;
