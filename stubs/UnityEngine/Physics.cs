@@ -171,10 +171,11 @@ namespace UnityEngine
 				Tell(a, message, b);
 				Tell(b, message, a);
 			}
+			HashSet<(Collider, Collider)> stillTouching = new HashSet<(Collider, Collider)>(now);
 			foreach ((Collider a, Collider b) in touching) {
-				if (!now.Contains((a, b)) && !now.Contains((b, a)) && Live(a) && Live(b)) { Tell(a, "OnTriggerExit", b); Tell(b, "OnTriggerExit", a); }
+				if (!stillTouching.Contains((a, b)) && !stillTouching.Contains((b, a)) && Live(a) && Live(b)) { Tell(a, "OnTriggerExit", b); Tell(b, "OnTriggerExit", a); }
 			}
-			touching = new HashSet<(Collider, Collider)>(now);
+			touching = stillTouching;
 		}
 		static bool Live(Collider c) { return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy; }
 
