@@ -130,6 +130,10 @@ public class PlayerCamera:MonoBehaviour{
 		  StartCoroutine(SnapToInteract(myInteraction.focusPoint));
 	}
 
+	public void EndInteract(){
+		StartCoroutine(SnapToDefault());
+	}
+
 	IEnumerator SnapToDefault(){
 		// Prevents overlapping snaps, which would fight over the camera transform.
 		if (snapping)

@@ -71,5 +71,11 @@ public class TextBox : MonoBehaviour
     {
         if(Input.GetKeyDown(KeyCode.T))
             interrupt = true;
+        if(!typing && canvasGroup.alpha == 1f && input.Etc(1))
+        {
+            canvasGroup.alpha = 0f;
+            textOutput.text = string.Empty;
+            FindObjectOfType<PlayerCamera>().EndInteract();
+        }
     }
 }
