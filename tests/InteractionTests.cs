@@ -9,6 +9,7 @@ public class InteractionTests
 	const string AtDoorA = "axis Horizontal -1\nframes 20\naxis Horizontal 0\nframes 2\n";
 	const string FacingQuicktest = "axis Vertical -1\nframes 2\naxis Vertical 0\nframes 2\n";
 	const string Paused = "press Start\nframes 22\n";
+	const string VillagerLine = "\"Welcome to the <color=#0AFF83FF>ruins</color>. Mind the <color=#FF0000FF>fire</color>!\"";
 
 	[Fact]
 	public void EtcInteractsOnlyWhileIdleAndNotSwinging() {
@@ -44,33 +45,32 @@ public class InteractionTests
 
 	[Fact]
 	public void TalkingSnapsTheCameraToTheLookPointTypesTheDialogueInColourAndEtcGivesTheCameraBack() {
-		const string Line = "\"Welcome to the <color=#0AFF83FF>ruins</color>. Mind the <color=#FF0000FF>fire</color>!\"";
 		string o = Game.Play(Etc + "frames 30\nshow Camera/Main Camera\nshow Player/Model\n" + Etc + "show Canvas/TextBox\nshow Canvas/TextBox/Text\nframes 90\nshow Canvas/TextBox/Text\n"
 			+ Etc + "frames 60\nshow Camera\nshow Camera/Main Camera\nshow Player/Model\nshow Canvas/TextBox\nshow Canvas/TextBox/Text\n" + Etc + "frames 120\nshow Canvas/TextBox/Text\n");
 		Assert.Equal(new[] { 0f, 4f, 2f }, Game.Position(o, "Main Camera", 0));
-		Assert.Contains("rotation (33.69, 0.00, 0.00)", o.Split('\n').First(l => l.StartsWith("Main Camera active")));
-		Assert.StartsWith("Model inactive", o.Substring(o.IndexOf("Model ")));
+		Assert.Contains("rotation (33.69, 0.00, 0.00)", Game.Lines(o, "Main Camera")[0]);
+		Assert.StartsWith("Model inactive", Game.Lines(o, "Model")[0]);
 		// Etc while the line types leaves the talk open.
 		Assert.Equal("1", Game.Field(o, "alpha", 0));
 		string half = Game.Field(o, "text", 0);
 		Assert.True(half.Length > 5 && half.Length < 40, half);
-		Assert.Equal(Line, Game.Field(o, "text", 1));
+		Assert.Equal(VillagerLine, Game.Field(o, "text", 1));
 		// Etc once it is typed hides the box and snaps the camera back behind the shown player.
 		Assert.Equal("0", Game.Field(o, "alpha", 1));
 		Assert.Equal("\"\"", Game.Field(o, "text", 2));
 		Assert.Equal("True", Game.Field(o, "canFreeRotate"));
 		Assert.Equal(new[] { 0f, 7f, -13f }, Game.Position(o, "Main Camera", 1));
-		Assert.Contains("rotation (5.00, 0.00, 0.00)", o.Split('\n').Last(l => l.StartsWith("Main Camera active")));
-		Assert.StartsWith("Model active", o.Substring(o.LastIndexOf("\nModel ") + 1));
+		Assert.Contains("rotation (5.00, 0.00, 0.00)", Game.Lines(o, "Main Camera").Last());
+		Assert.StartsWith("Model active", Game.Lines(o, "Model").Last());
 		// A new talk types the whole line again.
-		Assert.Equal(Line, Game.Field(o, "text", 3));
+		Assert.Equal(VillagerLine, Game.Field(o, "text", 3));
 		Assert.Equal(72, Game.Count(o, "♪ TextBox blip"));
 	}
 
 	[Fact]
 	public void TFinishesTheLineAtOnce() {
 		string o = Game.Play(Etc + "frames 20\npress T\nframes 2\nshow Canvas/TextBox/Text\n");
-		Assert.Equal("\"Welcome to the <color=#0AFF83FF>ruins</color>. Mind the <color=#FF0000FF>fire</color>!\"", Game.Field(o, "text"));
+		Assert.Equal(VillagerLine, Game.Field(o, "text"));
 		Assert.True(Game.Count(o, "♪ TextBox blip") < 36);
 	}
 
