@@ -84,13 +84,17 @@ public class Enemy : SuperStateMachine, IDamageable {
         Die();
     }
     protected virtual void Explode(Vector3 pos) {
-        Explosion e = explosionPool.Activate(pos, -1f).GetComponent<Explosion>();
-        e.Setup(explosionSettings.size, explosionSettings.speed, explosionSettings.attack, explosionSettings.attackKnockback);
+        GameObject explosion = explosionPool.Activate(pos, -1f);
+        if (explosion != null) {
+            explosion.GetComponent<Explosion>().Setup(explosionSettings.size, explosionSettings.speed, explosionSettings.attack, explosionSettings.attackKnockback);
+        }
     }
     protected virtual GameObject ExplodeBig(Vector3 pos) {
-        ExplosionBig eB = explosionBigPool.Activate(pos, -1f).GetComponent<ExplosionBig>();
-        eB.Setup(explosionSettings.bigSize);
-        return eB.gameObject;
+        GameObject explosionBig = explosionBigPool.Activate(pos, -1f);
+        if (explosionBig != null) {
+            explosionBig.GetComponent<ExplosionBig>().Setup(explosionSettings.bigSize);
+        }
+        return explosionBig;
     }
     protected virtual void Knockback() {
         

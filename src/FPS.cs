@@ -56,7 +56,7 @@ public class FPS : MonoBehaviour {
 		timeleft -= Time.deltaTime;
 		// Scaled by timeScale, so paused frames add 0. At 60 fps and timeScale 1, 30 frames sum to
 		// 1800, and 1800/30 = 60.
-		accum += Time.timeScale/Time.deltaTime;
+		accum += Time.timeScale/Time.unscaledDeltaTime;
 		++frames;
 		
 		if (timeleft <= 0.0) {

@@ -42,7 +42,8 @@ public class Orudakoitan : Enemy {
         if (dead) {
             yield break;
         }
-        EnemyFireball fb = fireballPool.Activate(transform.position + Vector3.up * 4.5f, -1f).GetComponent<EnemyFireball>();
+        GameObject fireball = fireballPool.Activate(transform.position + Vector3.up * 4.5f, -1f);
+        EnemyFireball fb = fireball != null ? fireball.GetComponent<EnemyFireball>() : null;
         if (fb != null) {
             fb.Setup(4.5f);
         }

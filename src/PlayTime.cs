@@ -42,8 +42,8 @@ public static class PlayTime {
 
 	public static double Hours {
 		get {
-			// TimeSpan.Hours is 0-23, so whole days are dropped.
-			return TimeSpan.FromSeconds(Calculate(false)).Hours;
+			// Whole hours, days included (TimeSpan.Hours alone is 0-23).
+			return Math.Floor(TimeSpan.FromSeconds(Calculate(false)).TotalHours);
 		}
 	}
 	
@@ -124,7 +124,7 @@ public static class PlayTime {
 		string me = (mseconds) ? flashTime + "{3:000}" : string.Empty;
 
 		// 3725.5 s formats as "01:02:05", or "01:02:05:500" with mseconds.
-		return string.Format("{0:00}" + flashTime + "{1:00}" + s + me, span.Hours, span.Minutes, span.Seconds, span.Milliseconds);
+		return string.Format("{0:00}" + flashTime + "{1:00}" + s + me, (int)span.TotalHours, span.Minutes, span.Seconds, span.Milliseconds);
 		
 	}
 	

@@ -306,11 +306,12 @@ public class Player : SuperStateMachine
             Ray interactRay = new Ray(chest, forward);
             if (Physics.Raycast(interactRay, out hit, 3.000f, 1 << LayerMask.NameToLayer("Interactable")))
             {
-                try
+                IInteractable interactable = hit.transform.GetComponent<IInteractable>();
+                if (interactable != null)
                 {
-                    hit.transform.GetComponent<IInteractable>().Interact();
+                    interactable.Interact();
                 }
-                catch
+                else
                 {
                     Debug.LogError("No IInteractable attached to Interactable layer object?");
                 }
