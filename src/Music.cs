@@ -85,7 +85,7 @@ public class Music : MonoBehaviour {
 		loopPoint = lp;
 		music.clip = mus;
 		// With loop on, the source wraps to 0 and FixedUpdate then moves playback to loopPoint.
-		music.loop = lp == -1 ? false : true;
+		music.loop = lp != -1;
 		music.Play();
 
 	}

@@ -176,7 +176,7 @@ public class Player : SuperStateMachine
             !animator.IsInTransition(1) && !animator.IsInTransition(2))
         {
             canAttack = false;
-            caneAttackMobile = currentState.Equals(PlayerStates.Idle) ? false : true;
+            caneAttackMobile = !currentState.Equals(PlayerStates.Idle);
             if (model.activeSelf)
                 animator.SetBool("caneAttackMobile", caneAttackMobile);
 

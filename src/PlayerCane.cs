@@ -24,7 +24,7 @@ public class PlayerCane:MonoBehaviour{
 		if (dmg!=null && !hits.Contains(id)){
 			hits.Add(id);
 			// Attack is 30 only on the third swing (onOff 3).
-			dmg.TakeDamage(attack,attack==30?true:false);
+			dmg.TakeDamage(attack,attack==30);
 			audioSource.Play();
 
 			Particle collision=particlePool.Activate(contactPoint).GetComponent<Particle>();

@@ -43,7 +43,7 @@ public class TextBox : MonoBehaviour
             int codeIndex = System.Array.IndexOf(code, txt[i]); 
             if(codeIndex > -1)     
             {
-                isColoring = isColoring? false:true;
+                isColoring = !isColoring;
                 if(isColoring)
                     textTyping += "<color=#" + color[codeIndex] + ">" + colorEnd;
                 i++;                
