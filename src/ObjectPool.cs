@@ -23,7 +23,7 @@ public class ObjectPool : MonoBehaviour {
 		
 		for (int i = 0; i < pool.Count; i++) {
 			
-			pool[i] = Instantiate(prefab) as GameObject;
+			pool[i] = Instantiate(prefab);
 			pool[i].transform.parent = poolParent;
 			
 			if (renameWithNumber) {
@@ -67,7 +67,7 @@ public class ObjectPool : MonoBehaviour {
 					if (i+1 == pool.Count) {
 						
 						i++;
-						pool.Add(Instantiate(prefab) as GameObject);
+						pool.Add(Instantiate(prefab));
 						pool[i].transform.parent = poolParent;
 						
 						if (renameWithNumber) {
