@@ -99,9 +99,9 @@ public class ObjectPool : MonoBehaviour {
 		
 	}
 
-	IEnumerator Deactivate(GameObject prefab, float t) {
+	IEnumerator Deactivate(GameObject obj, float t) {
 		yield return new WaitForSeconds(t);
-		prefab.SetActive(false);
+		obj.SetActive(false);
 	}
 	
 }
