@@ -300,7 +300,7 @@ public class Player : SuperStateMachine
         if (input.Etc(1) && attack == 0)
         {
             Vector3 chest = transform.position + Vector3.up * 2.000f;
-            Vector3 forward = transform.forward * 1;
+            Vector3 forward = transform.forward;
 
             RaycastHit hit = new RaycastHit();
             Ray interactRay = new Ray(chest, forward);
