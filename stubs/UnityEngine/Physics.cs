@@ -199,7 +199,7 @@ namespace UnityEngine
 			float allowed = probe != null ? Physics.Vertical(probe, dy, bottom) : dy;
 			t.position += new Vector3(rb.velocity.x * dt, allowed, rb.velocity.z * dt);
 			if (allowed != dy && dy < 0) {
-				Vector3 flat = Vector3.MoveTowards(new Vector3(rb.velocity.x, 0, rb.velocity.z), Vector3.zero, 0.6f * 9.81f * dt);
+				Vector3 flat = Vector3.MoveTowards(new Vector3(rb.velocity.x, 0, rb.velocity.z), Vector3.zero, 0.6f * -gravity.y * dt);
 				rb.velocity = flat;
 			}
 		}
